@@ -76,7 +76,7 @@ public class GUIExit : MonoBehaviour
 				// The image and this button both call the same handler.
 				if (GUILayout.Button("Get It Now\nFor Free!", GUILayout.Height(storeBtnHeight)) || isStoreBtnPressed)
 				{
-					UtilityPlatform.GetMadAlrotiaingBtn();
+					UtilityPlatform.GetMadFreebordingBtn();
 				}
 				GUI.color = Color.white;			
 		}

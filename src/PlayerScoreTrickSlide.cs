@@ -58,6 +58,7 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
 
     public void EndLevel()
     {
+        m_trickScore = 0;
         countRotSlide(m_rotSlide);
         m_rotSlide = 0;
     }

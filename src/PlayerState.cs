@@ -10,5 +10,6 @@ public enum PlayerState
     TakeOff,
     Air,
     Dead,
-    LevelEnd
+    LevelEnd,
+    Riding
 }
