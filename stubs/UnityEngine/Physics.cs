@@ -84,7 +84,7 @@ namespace UnityEngine
             public override int GetHashCode() { return RuntimeHelpers.GetHashCode(a) ^ RuntimeHelpers.GetHashCode(b); }
         }
 
-        const float k_Touch = 0.001f;
+        const float TOUCH_DISTANCE = 0.001f;
         static readonly HashSet<Pair> s_ignored = new HashSet<Pair>();
         static List<Pair> s_contacts = new List<Pair>();
         static List<Pair> s_triggers = new List<Pair>();
@@ -162,7 +162,7 @@ namespace UnityEngine
             a.GetBounds(out Vector3 amin, out Vector3 amax);
             b.GetBounds(out Vector3 bmin, out Vector3 bmax);
             Vector3 o = Overlap(amin, amax, bmin, bmax);
-            if (o.x < -k_Touch || o.y < -k_Touch || o.z < -k_Touch) return;
+            if (o.x < -TOUCH_DISTANCE || o.y < -TOUCH_DISTANCE || o.z < -TOUCH_DISTANCE) return;
             Pair key = new Pair(a, b);
             if (s_ignored.Contains(key)) return;
             if (a.isTrigger || b.isTrigger)
@@ -175,9 +175,9 @@ namespace UnityEngine
             // least penetration wins. Boxes that already overlapped fall back to the least penetration.
             Vector3 moved = rb.transform.position - start;
             Vector3 before = Overlap(amin - moved, amax - moved, bmin, bmax);
-            int axis = before.y <= k_Touch ? 1 : -1;
-            if (axis < 0 && before.x <= k_Touch) axis = 0;
-            if (axis != 1 && before.z <= k_Touch && (axis < 0 || o.z < o.x)) axis = 2;
+            int axis = before.y <= TOUCH_DISTANCE ? 1 : -1;
+            if (axis < 0 && before.x <= TOUCH_DISTANCE) axis = 0;
+            if (axis != 1 && before.z <= TOUCH_DISTANCE && (axis < 0 || o.z < o.x)) axis = 2;
             if (axis < 0) axis = o.x <= o.y && o.x <= o.z ? 0 : o.y <= o.z ? 1 : 2;
             float depth = Axis(o, axis);
             float dir = Axis(amin, axis) + Axis(amax, axis) >= Axis(bmin, axis) + Axis(bmax, axis) ? 1f : -1f;
