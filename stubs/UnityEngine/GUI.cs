@@ -82,6 +82,7 @@ namespace UnityEngine
             public Rect rect;
             public bool enabled, clickable;
             public Color color;
+            public Color? textColor;
             public MonoBehaviour owner;
             public int depth, occurrence;
         }
@@ -148,6 +149,8 @@ namespace UnityEngine
             if (style != null && !string.IsNullOrEmpty(style.name) && !ReferenceEquals(style, defaultStyle)
                 && !string.Equals(style.name, defaultStyle == null ? null : defaultStyle.name, StringComparison.OrdinalIgnoreCase))
                 c.style = style.name;
+            // A script's own unnamed style shows its text colour (the HUD's timer and trick labels).
+            if (style != null && style.name == "" && style.normal.textColor != new Color(0, 0, 0, 0)) c.textColor = style.normal.textColor;
             foreach (Control o in s_frame)
                 if (ReferenceEquals(o.owner, c.owner) && o.kind == c.kind && o.text == c.text) c.occurrence++;
             s_frame.Add(c);
@@ -199,6 +202,8 @@ namespace UnityEngine
 
         static string F(double v) { return (Math.Round(v, 1) + 0.0).ToString("0.#", CultureInfo.InvariantCulture); }
 
+        static string rgba(Color k) { return "RGBA(" + F(k.r) + ", " + F(k.g) + ", " + F(k.b) + ", " + F(k.a) + ")"; }
+
         internal static List<string> Describe()
         {
             List<string> lines = new List<string>();
@@ -207,9 +212,8 @@ namespace UnityEngine
                 string s = c.kind == "DrawTexture" ? "DrawTexture " + c.text : c.kind + " \"" + c.text.Replace("\n", "\\n") + "\"";
                 s += " (" + F(c.rect.x) + ", " + F(c.rect.y) + ", " + F(c.rect.width) + ", " + F(c.rect.height) + ")";
                 if (!c.enabled) s += " disabled";
-                Color k = c.color;
-                if (k.r != 1 || k.g != 1 || k.b != 1 || k.a != 1)
-                    s += " color=RGBA(" + F(k.r) + ", " + F(k.g) + ", " + F(k.b) + ", " + F(k.a) + ")";
+                if (c.color != Color.white) s += " color=" + rgba(c.color);
+                if (c.textColor != null) s += " text=" + rgba(c.textColor.Value);
                 if (c.value != null) s += " value=" + c.value;
                 if (c.style != null) s += " style=" + c.style;
                 lines.Add(s);

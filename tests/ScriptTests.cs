@@ -1,0 +1,50 @@
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+// In-process tests of the scripts nothing in the game starts; they share the engine's static state.
+public class ScriptTests
+{
+    static void Frames(int pCount) { Host.Run(new StringReader("frames " + pCount)); }
+
+    [Fact]
+    public void PictureVideoPlayerShowsItsThreeLogosFortyFramesEachInTurn()
+    {
+        PictureVideoPlayer player = PictureVideoPlayer.Instance;
+        string[] shown = new[] { 46, 4, 44, 4, 44, 4 }.Select(n => { Frames(n); return player.GetCurrentPicture().name; }).ToArray();
+        Assert.Equal(new[] { "alrotia_cube", "gglogo", "gglogo", "hbfacelogo", "hbfacelogo", "alrotia_cube" }, shown);
+    }
+
+    [Fact]
+    public void MeshEditorHandleMergesDuplicatedVerticesByWorldPositionAndMovesThemTogether()
+    {
+        GameObject go = new GameObject("Edited");
+        go.transform.position = new Vector3(1, 2, 3);
+        go.transform.localScale = new Vector3(2, 2, 2);
+        Mesh mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.zero, Vector3.right, Vector3.up } };
+        go.AddComponent<MeshFilter>().sharedMesh = mesh;
+        MeshEditorHandle handle = go.AddComponent<MeshEditorHandle>();
+
+        Assert.Equal(new[] { new Vector3(1, 2, 3), new Vector3(3, 2, 3), new Vector3(1, 4, 3) }, handle.GetMergedVertices().ToArray());
+        handle.SetMergedVertex(new Vector3(3, 2, 3), new Vector3(5, 2, 3));
+        Assert.Equal(new[] { Vector3.zero, new Vector3(2, 0, 0), Vector3.zero, new Vector3(2, 0, 0), Vector3.up }, mesh.vertices);
+        Assert.Equal(new[] { new Vector3(1, 2, 3), new Vector3(5, 2, 3), new Vector3(1, 4, 3) }, handle.GetMergedVertices().OrderBy(v => v.y).ThenBy(v => v.x).ToArray());
+    }
+
+    [Fact]
+    public void UtilityAlgebraStepsTowardATargetWithoutOvershootAndMeasuresToASegment()
+    {
+        Assert.Equal(2f, UtilityAlgebra.SmoothFloat(0, 10, 4, 0.5f));
+        Assert.Equal(-2f, UtilityAlgebra.SmoothFloat(0, -10, 4, 0.5f));
+        Assert.Equal(10f, UtilityAlgebra.SmoothFloat(9, 10, 4, 0.5f));
+        Frames(1);
+        Assert.Equal(1f, UtilityAlgebra.SmoothFloat(0, 10, 30), 4);
+        Assert.True(UtilityAlgebra.SmoothVector(Vector3.zero, new Vector3(0, 6, 8), 150) == new Vector3(0, 3, 4));
+        Assert.True(UtilityAlgebra.SmoothVector(Vector3.zero, new Vector3(0, 0.6f, 0.8f), 150) == new Vector3(0, 0.6f, 0.8f));
+
+        Assert.Equal(new Vector3(0, 1, 0), UtilityAlgebra.GetVectorToLine(new Vector3(2, 1, 5), new Vector3(1, 0, 5), new Vector3(2, 0, 0)));
+        Assert.Equal(Vector3.zero, UtilityAlgebra.GetVectorToLine(new Vector3(4, 1, 5), new Vector3(1, 0, 5), new Vector3(2, 0, 0)));
+        Assert.Equal(Vector3.zero, UtilityAlgebra.GetVectorToLine(new Vector3(0, 1, 5), new Vector3(1, 0, 5), new Vector3(2, 0, 0)));
+    }
+}
