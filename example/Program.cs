@@ -29,6 +29,7 @@ static class Program
     {
         GameObject cam = Obj("Main Camera", new Vector3(0, 1, -10), null, "MainCamera");
         cam.AddComponent<Camera>();
+        cam.AddComponent<AudioListener>();
         cam.AddComponent<AudioSource>();
         GUIMainMenu menu = cam.AddComponent<GUIMainMenu>();
         menu.SoundButtonClick = Clip("ButtonClick");
@@ -46,6 +47,7 @@ static class Program
         // Camera with the HUD.
         GameObject cam = Obj("Main Camera", new Vector3(0, 3, -7), null, "MainCamera");
         cam.AddComponent<Camera>();
+        cam.AddComponent<AudioListener>();
         cam.AddComponent<AudioSource>();
         GUILevel hud = cam.AddComponent<GUILevel>();
         hud.SoundButtonClick = Clip("ButtonClick");

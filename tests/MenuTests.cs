@@ -49,8 +49,9 @@ public class MenuTests
     public void SettingsQualityResolutionAndVolume()
     {
         GameRun run = new GameRun();
-        string output = run.Play(GameRun.MENU, "click Setting", "click 156 360", "click 40 290", "frames 10", "screen");
+        string output = run.Play(GameRun.MENU, "click Setting", "click 156 360", "click 40 290", "frames 10", "screen", "inspect Main Camera");
         string[] screen = GameRun.LastScreen(output);
+        Assert.Contains("AudioListener:\n  volume = 0.2\n", output);
         Assert.Equal(3, Count(output, "level: 0"));
         Assert.Contains("Label \"Low\" (75.2, 268.4, 100, 26) style=ToggleLabelSelected", screen);
         Assert.Contains("Label \"Medium\" (75.2, 203.2, 100, 26) style=ToggleLabelNormal", screen);

@@ -375,7 +375,7 @@ namespace UnityEngine
             foreach (Component c in go.m_components.ToArray())
             {
                 Print(c.GetType().Name + ":");
-                BindingFlags flags = BindingFlags.Instance | BindingFlags.Public;
+                BindingFlags flags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public;
                 foreach (MemberInfo m in c.GetType().GetFields(flags).Cast<MemberInfo>().Concat(c.GetType().GetProperties(flags).Where(pi => pi.GetIndexParameters().Length == 0)))
                 {
                     if (engineBases.Contains(m.DeclaringType)) continue;
