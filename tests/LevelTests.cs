@@ -140,6 +140,13 @@ public class LevelTests
     }
 
     [Fact]
+    public void ASlideUnderWayAtTheFinishIsScored()
+    {
+        string output = new GameRun().Play(GameRun.MENU, GameRun.LEVEL, "hold UpArrow 214", "hold RightArrow+LeftControl 40", "wait 3", "screen");
+        Assert.True(Has(After(output, "screen"), "Label \"BEST TRICK: 180 Slide ("));
+    }
+
+    [Fact]
     public void ScoresAreListedBestFirstKeptAcrossRunsAndPerLevel()
     {
         GameRun run = new GameRun();
