@@ -15,7 +15,6 @@ namespace UnityEngine
 
         public virtual string name { get { return m_name; } set { m_name = value; } }
 
-        public int GetInstanceID() { return RuntimeHelpers.GetHashCode(this); }
 
         // A destroyed object compares equal to null, as in the engine.
         internal static bool IsNull(Object pObj) { return ReferenceEquals(pObj, null) || pObj.m_destroyed; }
@@ -338,6 +337,5 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 pPoint) { return localToWorldMatrix.MultiplyPoint(pPoint); }
         public Vector3 InverseTransformPoint(Vector3 pPoint) { return localToWorldMatrix.inverse.MultiplyPoint(pPoint); }
-        public Vector3 TransformDirection(Vector3 pDirection) { return rotation * pDirection; }
     }
 }

@@ -87,12 +87,6 @@ namespace UnityEngine
         public bool HasProperty(string propertyName) { return propertyName == "_Color" || m_textureProperties.Contains(propertyName); }
         public void SetTextureScale(string propertyName, Vector2 scale) { m_textureScales[propertyName] = scale; }
 
-        public Vector2 GetTextureScale(string propertyName)
-        {
-            Vector2 scale;
-            return m_textureScales.TryGetValue(propertyName, out scale) ? scale : new Vector2(1f, 1f);
-        }
-
         protected internal override Object CloneAsset() { return new Material(this); }
     }
 
@@ -153,7 +147,6 @@ namespace UnityEngine
     {
         public float minEmission, maxEmission;
         public Vector3 localVelocity;
-        public bool emit = true;
     }
 
     public class Light : Behaviour { }
@@ -170,7 +163,6 @@ namespace UnityEngine
 
         public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = (Vector3[])value.Clone(); } }
         public int[] triangles { get { return (int[])m_triangles.Clone(); } set { m_triangles = (int[])value.Clone(); } }
-        public int vertexCount { get { return m_vertices.Length; } }
 
         public void CombineMeshes(CombineInstance[] combine)
         {
@@ -240,7 +232,6 @@ namespace UnityEngine
         public bool isPlaying { get { return m_playing; } }
 
         public bool Play() { m_playing = true; return true; }
-        public void Stop() { m_playing = false; }
     }
 
     public static class Gizmos
@@ -266,7 +257,6 @@ namespace UnityEngine
 
         public bool isDone { get { return true; } }
         public string error { get; private set; }
-        public byte[] bytes { get { return m_bytes ?? new byte[0]; } }
 
         public WWW(string url)
         {
