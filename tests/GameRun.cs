@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -68,4 +69,9 @@ public sealed class GameRun
         int start = Array.LastIndexOf(lines, "> screen") + 1;
         return lines.Skip(start).TakeWhile(l => !l.StartsWith("> ")).ToArray();
     }
+
+    /// <summary>
+    /// How often a text occurs in the output.
+    /// </summary>
+    public static int Count(string pText, string pPart) { return Regex.Matches(pText, Regex.Escape(pPart)).Count; }
 }

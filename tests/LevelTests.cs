@@ -21,8 +21,6 @@ public class LevelTests
 
     static bool Has(string[] pLines, string pStart) { return pLines.Any(l => l.TrimStart().StartsWith(pStart)); }
 
-    static int Count(string pText, string pPart) { return Regex.Matches(pText, Regex.Escape(pPart)).Count; }
-
     static float[] Pos(string pLine)
     {
         Match m = Regex.Match(pLine, @"pos=\((\S+), (\S+), (\S+)\)");
@@ -78,7 +76,7 @@ public class LevelTests
         Assert.InRange(shown, 1, 499);
         // 200 degrees turned, 2.5 points a degree.
         Assert.True(Has(After(output, "screen", 1), "Label \"SCORE: 500\""));
-        Assert.True(Count(output, "sound: Score") >= 2);
+        Assert.True(GameRun.Count(output, "sound: Score") >= 2);
     }
 
     [Fact]
@@ -101,7 +99,7 @@ public class LevelTests
         string output = new GameRun().Play(GameRun.MENU, GameRun.LEVEL, "hold RightArrow 14", "hold UpArrow 40", "wait 3", "objects",
             "wait 10", "objects");
         Assert.Contains(CRASH, output);
-        Assert.Equal(1, Count(output, "sound: WaterSplash"));
+        Assert.Equal(1, GameRun.Count(output, "sound: WaterSplash"));
         Assert.True(Has(After(output, "objects", 0), "WaterSplash(Clone) "));
         string[] objects = After(output, "objects", 1).Select(l => l.TrimStart()).ToArray();
         Assert.False(Has(objects, "Player "));
@@ -178,7 +176,7 @@ public class LevelTests
             "screen", "click Continue", "frames 3", "click Back", "frames 3", "click Main Menu", "wait 1");
         Assert.True(Has(After(output, "screen"), "Label \"LEVEL FINISHED\""));
         Assert.False(Has(After(output, "screen"), "Label \"New Level Unlocked!\""));
-        Assert.Equal(1, Count(output, "log: AdsManager: interstitial ad shown"));
+        Assert.Equal(1, GameRun.Count(output, "log: AdsManager: interstitial ad shown"));
         Assert.Equal("level: 0", After(output, "wait 1", 3).Last());
         Assert.Equal("16", run.Pref("UnlockedLevelCount"));
         Assert.Equal("1", run.Pref("IsLevelDone13"));

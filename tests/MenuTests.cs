@@ -15,13 +15,11 @@ public class MenuTests
         return pOutput.Substring(start, pOutput.IndexOf(pTo, start, StringComparison.Ordinal) - start);
     }
 
-    static int Count(string pText, string pPart) { return Regex.Matches(pText, Regex.Escape(pPart)).Count; }
-
     [Fact]
     public void FirstStartSetsMediumQualityAndOpensTheFirstThreeLevels()
     {
         string output = new GameRun().Play(GameRun.MENU, "screen", "click Setting", "screen");
-        Assert.Equal(2, Count(output, "level: 0"));
+        Assert.Equal(2, GameRun.Count(output, "level: 0"));
         Assert.Contains("Label \"Medium\" (75.2, 203.2, 100, 26) style=ToggleLabelSelected", GameRun.LastScreen(output));
 
         string[] main = Between(output, "> screen\n", "> click Setting").Split('\n');
@@ -52,7 +50,7 @@ public class MenuTests
         string output = run.Play(GameRun.MENU, "click Setting", "click 156 360", "click 40 290", "frames 10", "screen", "inspect Main Camera");
         string[] screen = GameRun.LastScreen(output);
         Assert.Contains("AudioListener:\n  volume = 0.2\n", output);
-        Assert.Equal(3, Count(output, "level: 0"));
+        Assert.Equal(3, GameRun.Count(output, "level: 0"));
         Assert.Contains("Label \"Low\" (75.2, 268.4, 100, 26) style=ToggleLabelSelected", screen);
         Assert.Contains("Label \"Medium\" (75.2, 203.2, 100, 26) style=ToggleLabelNormal", screen);
         Assert.Contains("HorizontalSlider \"\" (20, 333.6, 680, 55.2) value=0.20", screen);
