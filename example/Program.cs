@@ -27,10 +27,7 @@ static class Program
 
     static void Menu()
     {
-        GameObject cam = Obj("Main Camera", new Vector3(0, 1, -10), null, "MainCamera");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<AudioListener>();
-        cam.AddComponent<AudioSource>();
+        GameObject cam = MainCamera(new Vector3(0, 1, -10));
         GUIMainMenu menu = cam.AddComponent<GUIMainMenu>();
         menu.SoundButtonClick = Clip("ButtonClick");
         menu.SoundButtonOver = Clip("ButtonOver");
@@ -45,10 +42,7 @@ static class Program
     {
         Prefabs();
         // Camera with the HUD.
-        GameObject cam = Obj("Main Camera", new Vector3(0, 3, -7), null, "MainCamera");
-        cam.AddComponent<Camera>();
-        cam.AddComponent<AudioListener>();
-        cam.AddComponent<AudioSource>();
+        GameObject cam = MainCamera(new Vector3(0, 3, -7));
         GUILevel hud = cam.AddComponent<GUILevel>();
         hud.SoundButtonClick = Clip("ButtonClick");
         hud.SoundButtonOver = Clip("ButtonOver");
@@ -157,6 +151,16 @@ static class Program
         go.transform.position = pos;
         if (scale.HasValue) go.transform.localScale = scale.Value;
         return go;
+    }
+
+    // The camera tagged MainCamera, with its listener and the AudioSource the GUI scripts play through.
+    static GameObject MainCamera(Vector3 pos)
+    {
+        GameObject cam = Obj("Main Camera", pos, null, "MainCamera");
+        cam.AddComponent<Camera>();
+        cam.AddComponent<AudioListener>();
+        cam.AddComponent<AudioSource>();
+        return cam;
     }
 
     // A box collider of the given size (the object's scale).

@@ -249,11 +249,11 @@ namespace UnityEngine
             }
             while (Time.TakeFixedStep())
             {
-                foreach (MonoBehaviour mb in Scene.Scripts(m => m.m_started && m.enabled)) if (!mb.m_destroyed) Scene.Invoke(mb, "FixedUpdate");
+                callRunning("FixedUpdate");
                 Physics.Simulate(Time.fixedDeltaTime);
                 Time.s_inFixedStep = false;
             }
-            foreach (MonoBehaviour mb in Scene.Scripts(m => m.m_started && m.enabled)) if (!mb.m_destroyed && mb.enabled) Scene.Invoke(mb, "Update");
+            callRunning("Update");
             GUI.BeginFrame(s_click);
             s_click = null;
             foreach (MonoBehaviour mb in Scene.Scripts(m => m.m_started && m.enabled))
@@ -266,6 +266,12 @@ namespace UnityEngine
             GUI.EndFrame();
             Scene.EndOfFrame();
             if (s_pendingLevel >= 0 && !s_quit) loadLevel(s_pendingLevel);
+        }
+
+        // Calls a method of every started, enabled script, skipping one an earlier call disabled or destroyed.
+        private static void callRunning(string pMethod)
+        {
+            foreach (MonoBehaviour mb in Scene.Scripts(m => m.m_started && m.enabled)) if (!mb.m_destroyed && mb.enabled) Scene.Invoke(mb, pMethod);
         }
 
         private static void frames(int pCount)

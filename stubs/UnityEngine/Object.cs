@@ -163,8 +163,6 @@ namespace UnityEngine
         public Light light { get { return GetComponent<Light>(); } }
         public Animation animation { get { return GetComponent<Animation>(); } }
         public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
 
         internal override void DestroyNow()
         {
@@ -187,7 +185,6 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
         public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
-        public Component GetComponent(Type pType) { return m_gameObject.GetComponent(pType); }
         public T GetComponent<T>() where T : Component { return m_gameObject.GetComponent<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_gameObject.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>() where T : Component { return m_gameObject.GetComponentsInChildren<T>(); }
@@ -201,8 +198,6 @@ namespace UnityEngine
         public Light light { get { return m_gameObject.light; } }
         public Animation animation { get { return m_gameObject.animation; } }
         public ParticleEmitter particleEmitter { get { return m_gameObject.particleEmitter; } }
-        public Renderer renderer { get { return m_gameObject.renderer; } }
-        public Camera camera { get { return m_gameObject.camera; } }
 
         // Removes only this component.
         internal override void DestroyNow()

@@ -27,12 +27,6 @@ namespace UnityEngine
             return asset;
         }
 
-        public static Object Load(string path, Type type)
-        {
-            Object asset = Load(path);
-            return asset != null && type.IsInstanceOfType(asset) ? asset : null;
-        }
-
         // A JSON list of custom styles: name, fontSize, alignment, fontStyle, textColor [r, g, b, a], background (texture path).
         static GUISkin LoadSkin(string json, string name)
         {
@@ -102,7 +96,6 @@ namespace UnityEngine
             return Prefs.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;
         }
 
-        public static float GetFloat(string key) { return GetFloat(key, 0f); }
         public static float GetFloat(string key, float defaultValue)
         {
             object value;
