@@ -21,6 +21,7 @@ public class MeshEditorHandle : MonoBehaviour
     public void RecalculateMergedVertices()
     {
         mMergedVertices = new Dictionary<Vector3, List<int>>();
+        mMergedVerticesMatrix = transform.localToWorldMatrix;
 
         MeshFilter meshFilter = transform.GetComponent<MeshFilter>();
         Vector3[] vertices = meshFilter.sharedMesh.vertices;

@@ -30,6 +30,16 @@ public class ScriptTests
         handle.SetMergedVertex(new Vector3(3, 2, 3), new Vector3(5, 2, 3));
         Assert.Equal(new[] { Vector3.zero, new Vector3(2, 0, 0), Vector3.zero, new Vector3(2, 0, 0), Vector3.up }, mesh.vertices);
         Assert.Equal(new[] { new Vector3(1, 2, 3), new Vector3(5, 2, 3), new Vector3(1, 4, 3) }, handle.GetMergedVertices().OrderBy(v => v.y).ThenBy(v => v.x).ToArray());
+
+        // Moved away and back, the keys are the first position's again.
+        go.transform.position = Vector3.zero;
+        go.transform.localScale = Vector3.one;
+        Vector3[] atOrigin = { Vector3.zero, new Vector3(2, 0, 0), Vector3.up };
+        Assert.Equal(atOrigin, handle.GetMergedVertices().ToArray());
+        go.transform.position = new Vector3(5, 0, 0);
+        handle.GetMergedVertices();
+        go.transform.position = Vector3.zero;
+        Assert.Equal(atOrigin, handle.GetMergedVertices().ToArray());
     }
 
     [Fact]
