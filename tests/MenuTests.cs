@@ -57,6 +57,8 @@ public class MenuTests
 
         output = run.Play(GameRun.MENU, "click Setting", "click 420 230", "screen");
         screen = GameRun.LastScreen(output);
+        Assert.Equal(1, GameRun.Count(output, "level: 0"));
+        Assert.Contains("Label \"Low\" (62.4, 231.8, 100, 26) style=ToggleLabelSelected", screen);
         Assert.Equal("Box \"\" (0, 0, 667, 400)", screen[0]);
         Assert.Contains("Label \"667x400\" (377.9, 177.4, 100, 26) style=ToggleLabelSelected", screen);
         Assert.Contains("Label \"800x480\" (377.9, 123, 100, 26) style=ToggleLabelNormal", screen);
@@ -77,7 +79,7 @@ public class MenuTests
         string output = run.Play(GameRun.MENU, "screen", "click 400 110", "screen");
         string[] tilt = Between(output, "> screen\n", "> click 400 110").Split('\n');
         Assert.Contains("Label \"Tilt Controls\" (592.7, 107, 177.3, 18) style=TutorialHeader", tilt);
-        Assert.Contains("HorizontalSlider \"\" (592.7, 212, 177.3, 26) value=0.80", tilt);
+        Assert.Contains("HorizontalSlider \"\" (592.7, 182.8, 177.3, 55.2) value=0.80", tilt);
         string[] touch = GameRun.LastScreen(output);
         Assert.Contains("Label \"Touch Controls\" (175, 107, 177.3, 18) style=TutorialHeader", touch);
         Assert.DoesNotContain(touch, l => l.StartsWith("Label \"Sensivity\""));

@@ -40,7 +40,14 @@ namespace UnityEngine
 
     public static class QualitySettings
     {
-        public static QualityLevel currentLevel = QualityLevel.Good;
+        // The engine's player keeps the level set at run time across starts, in its player preferences.
+        const string PREFS_KEY = "UnityGraphicsQuality";
+
+        public static QualityLevel currentLevel
+        {
+            get { return (QualityLevel)PlayerPrefs.GetInt(PREFS_KEY, (int)QualityLevel.Good); }
+            set { PlayerPrefs.SetInt(PREFS_KEY, (int)value); }
+        }
     }
 
     public class Shader : Object
