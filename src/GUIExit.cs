@@ -58,10 +58,11 @@ public class GUIExit : MonoBehaviour
             float btnHeight = GUI.skin.GetStyle("MadAlrotiaingAdBtn").normal.background.height;
 
             // Scales the image to the area width while keeping its aspect, e.g. a 512x256 image in
-            // a 600 px area gets 300 px.
-            float btnRealHeight = btnHeight * (areaRect.width / btnWidth);
+            // a 600 px area gets 300 px; a taller one is scaled down to 1.5 button heights, so the
+            // buttons below keep at least half of theirs.
+            float btnRealHeight = Mathf.Min(btnHeight * (areaRect.width / btnWidth), storeBtnHeight * 1.5f);
 			
-			bool isStoreBtnPressed = GUILayout.Button(string.Empty, "MadAlrotiaingAdBtn", GUILayout.Height(btnRealHeight), GUILayout.Width(areaRect.width));
+			bool isStoreBtnPressed = GUILayout.Button(string.Empty, "MadAlrotiaingAdBtn", GUILayout.Height(btnRealHeight), GUILayout.Width(btnWidth * (btnRealHeight / btnHeight)));
 			
 			// Lower buttons shrink by the image's overflow; e.g. height 100 with a 130 px image
 			// becomes 70.

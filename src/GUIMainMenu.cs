@@ -861,8 +861,8 @@ public class GUIMainMenu : MonoBehaviour {
             bool checked1 = GUI.Toggle(toggle2, pos, string.Empty);
             bool checked2 = GUI.Toggle(toggle1, !pos, string.Empty);
 
-            GUI.Label(new Rect(toggle2.xMax, toggle2.yMin, 40, 26), "left", pos ? "ToggleLabelCtrl" : "ToggleLabelSelected");
-            GUI.Label(new Rect(toggle1.xMin - 24, toggle1.yMin, 40, 26), "right", pos ? "ToggleLabelSelected" : "ToggleLabelCtrl");
+            GUI.Label(new Rect(toggle2.xMax, toggle2.yMin, 40, 26), "left", pos ? "ToggleLabelSelected" : "ToggleLabelCtrl");
+            GUI.Label(new Rect(toggle1.xMin - 24, toggle1.yMin, 40, 26), "right", pos ? "ToggleLabelCtrl" : "ToggleLabelSelected");
 
             // Exactly one toggle starts checked, so both being true means the unchecked one was
             // just clicked. The side then flips.

@@ -153,7 +153,7 @@ public class PictureVideoPlayer : MonoBehaviour
 							Debug.Log("PictureVideoPlayer: Clip: " + m_streams[i].error);
 						}
 						// else load texture
-						else if (Application.loadedLevel == 0 && m_lastTexLoadFrame + TEX_IDLE_FRAMES < Time.frameCount) {
+						else if (m_lastTexLoadFrame + TEX_IDLE_FRAMES < Time.frameCount) {
 							m_textures[i] = m_streams[i].texture;
 							// Keeps loaded pictures alive across scene loads, like the player
 							// object itself.

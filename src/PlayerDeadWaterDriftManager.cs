@@ -39,7 +39,7 @@ public class PlayerDeadWaterDriftManager : MonoBehaviour {
           GameObject splash = (GameObject)Instantiate(Resources.Load ("Prefabs/WaterSplash"), body.position, Quaternion.identity);
           splash.transform.position = splash.transform.position - Vector3.up * 2f;
           // The multiplier stays between 1 and 10.
-          float volume = Mathf.Clamp(body.velocity.y * 0.05f, 1f, 10f);
+          float volume = Mathf.Clamp(Mathf.Abs(body.velocity.y * 0.05f), 1f, 10f);
           splash.particleEmitter.minEmission = splash.particleEmitter.minEmission * volume;
           splash.particleEmitter.maxEmission = splash.particleEmitter.maxEmission * volume;
           splash.particleEmitter.localVelocity = splash.particleEmitter.localVelocity * volume;

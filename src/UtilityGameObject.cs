@@ -124,7 +124,7 @@ public class UtilityGameObject
                     shaderToSet = "Unlit/Texture";
                     // Scales the texture tiling by 100 on both axes.
                     mat.SetTextureScale("_MainTex", Vector2.one * 100f);
-                    UnityEngine.Object.Destroy(pObject.GetComponentInChildren<WaterSimple>());
+                    UnityEngine.Object.Destroy(renderer.GetComponent<WaterSimple>());
                 }
                 else if (mat.HasProperty("_MainTex"))
                 {

@@ -1,9 +1,10 @@
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// In-process tests of the scripts nothing in the game starts; they share the engine's static state.
+// In-process tests of the scripts nothing in the game starts, and of screens a run can't set; they share the engine's static state.
 public class ScriptTests
 {
     static void Frames(int pCount) { Host.Run(new StringReader("frames " + pCount)); }
@@ -40,6 +41,26 @@ public class ScriptTests
         handle.GetMergedVertices();
         go.transform.position = Vector3.zero;
         Assert.Equal(atOrigin, handle.GetMergedVertices().ToArray());
+    }
+
+    [Fact]
+    public void ExitDialogPromotionOnAWideScreenShrinksTheImageSoTheButtonsKeepHeightInsideTheArea()
+    {
+        Screen.SetResolution(2400, 400, true);
+        GUIExit.LevelWasFinished = true;
+        GameObject go = new GameObject("Exit");
+        GUIExit exit = go.AddComponent<GUIExit>();
+        Frames(1);
+        typeof(GUIExit).GetField("m_isMadFBAd", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(exit, true);
+        TextWriter console = System.Console.Out;
+        StringWriter printed = new StringWriter();
+        System.Console.SetOut(printed);
+        try { Host.Run(new StringReader("frames 1\nscreen")); }
+        finally { System.Console.SetOut(console); Object.Destroy(go); GUIExit.LevelWasFinished = false; Screen.SetResolution(800, 480, true); }
+
+        // The area is (480, 80, 1440, 240): a label of 72, the image, then the buttons.
+        Assert.Contains("Button \"\" (480, 152, 864, 108) style=MadAlrotiaingAdBtn", printed.ToString());
+        Assert.Contains("Button \"Exit\" (960, 260, 480, 36)", printed.ToString());
     }
 
     [Fact]
