@@ -833,17 +833,16 @@ public class GUILevel : MonoBehaviour {
     /// <returns></returns>
     static string getTimeString(float pTime) {
 
-        // The variable names are swapped: secondsTotal holds minutes and minutes holds seconds,
-        // e.g. 75.5 gives 01:15.
-        int secondsTotal = (int)(pTime / 60);
-        int minutes = (int)pTime % 60;
+        // For example, 75.5 gives 01:15.
+        int minutes = (int)(pTime / 60);
+        int seconds = (int)pTime % 60;
 
-        string minutesStr = secondsTotal.ToString();
+        string minutesStr = minutes.ToString();
         if (minutesStr.Length == 1) {
             minutesStr = "0" + minutesStr;
         }
 
-        string secondsStr = minutes.ToString();
+        string secondsStr = seconds.ToString();
         if (secondsStr.Length == 1) {
             secondsStr = "0" + secondsStr;
         }

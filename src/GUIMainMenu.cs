@@ -929,7 +929,7 @@ public class GUIMainMenu : MonoBehaviour {
         for (int i = 0; i < m_buttonNames.Length; ++i)
         {
             // check if level was unlocked, we don't care about titles
-            bool isLevelUnlockered = (levelNum < m_unlockedLevelCount); // do not check titles
+            bool isLevelUnlocked = (levelNum < m_unlockedLevelCount); // do not check titles
 
             if (!m_buttonNames[i].Contains("Label:"))
             {
@@ -952,7 +952,7 @@ public class GUIMainMenu : MonoBehaviour {
                 bool isOldEnabled = GUI.enabled;
                 // Locked levels and levels still streaming are drawn disabled, so they cannot be
                 // picked. The previous GUI.enabled is restored after the overlays.
-                if (!Application.CanStreamedLevelBeLoaded(m_levelIDs[i]) || !isLevelUnlockered)
+                if (!Application.CanStreamedLevelBeLoaded(m_levelIDs[i]) || !isLevelUnlocked)
                     GUI.enabled = false;
 
                 if (ImageButton(btnRect, levelTex))
@@ -961,24 +961,24 @@ public class GUIMainMenu : MonoBehaviour {
 
                 // The lock check comes first, so a locked level never shows its streaming progress
                 // or star.
-                if (!isLevelUnlockered)
+                if (!isLevelUnlocked)
                 {
-                    Texture2D nolockTex = (Texture2D)Resources.Load("Textures/Lock");
+                    Texture2D lockTex = (Texture2D)Resources.Load("Textures/Lock");
                     float w = btnRect.width * 0.25f;
                     // The lock is inset by a quarter of the width on each side. The vertical inset
                     // is scaled by the texture's width/height ratio, so the lock keeps roughly its
                     // own aspect.
-                    float h = btnRect.height * ((float)nolockTex.width / (float)nolockTex.height * 0.25f); ;
+                    float h = btnRect.height * ((float)lockTex.width / (float)lockTex.height * 0.25f); ;
 
-                    Rect nolockRestRect = new Rect(btnRect);
-                    nolockRestRect.xMin += w;
-                    nolockRestRect.xMax -= w;
+                    Rect lockRestRect = new Rect(btnRect);
+                    lockRestRect.xMin += w;
+                    lockRestRect.xMax -= w;
 
-                    nolockRestRect.yMin += h;// distance from bottom to red ribbon
-                    nolockRestRect.yMax -= h;
+                    lockRestRect.yMin += h;// distance from bottom to red ribbon
+                    lockRestRect.yMax -= h;
 
 
-                    GUI.DrawTexture(nolockRestRect, nolockTex);
+                    GUI.DrawTexture(lockRestRect, lockTex);
                 }
                 else if (!Application.CanStreamedLevelBeLoaded(m_levelIDs[i]))
                 {

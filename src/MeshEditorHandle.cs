@@ -28,14 +28,14 @@ public class MeshEditorHandle : MonoBehaviour
 
         for (int i = 0; i < vertices.Length; i++)
         {
-            Vector3 port = transform.TransformPoint(vertices[i]);
+            Vector3 worldPos = transform.TransformPoint(vertices[i]);
 
             // Vertices that land on exactly the same world position share one key. Split copies of
             // a corner therefore move together.
-            if (!mMergedVertices.ContainsKey(port))
-                mMergedVertices[port] = new List<int>();
+            if (!mMergedVertices.ContainsKey(worldPos))
+                mMergedVertices[worldPos] = new List<int>();
 
-            mMergedVertices[port].Add(i);
+            mMergedVertices[worldPos].Add(i);
         }
     }
 

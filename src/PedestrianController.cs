@@ -17,9 +17,9 @@ public class PedestrianController : MonoBehaviour
     {
         if (!m_isDead)
         {
-            GameObject peddestrianDead = (GameObject)Instantiate(PedestrianDeadPrefab, transform.position, transform.rotation);
+            GameObject pedestrianDead = (GameObject)Instantiate(PedestrianDeadPrefab, transform.position, transform.rotation);
             Transform[] transforms = GetComponentsInChildren<Transform>();
-            Transform[] deadTransforms = peddestrianDead.GetComponentsInChildren<Transform>();
+            Transform[] deadTransforms = pedestrianDead.GetComponentsInChildren<Transform>();
             // Copies the pose of the live pedestrian onto the ragdoll bone by bone, matching by
             // name, so the ragdoll starts in the same posture.
             foreach (Transform deadTransform in deadTransforms)

@@ -68,7 +68,7 @@ public class PlayerModelHandler
     /// <summary>
     /// Player 'class' instance reference.
     /// </summary>
-    PlayerController m_playerStrl;
+    PlayerController m_playerCtrl;
     /// <summary>
     /// Player model GameObject instance reference.
     /// </summary>
@@ -105,7 +105,7 @@ public class PlayerModelHandler
     public PlayerModelHandler(PlayerController p_playerController, GameObject p_playerModel, Transform p_playerNeckBone, Transform p_playerSpineBone)
     {
         // Just assigning to the private variables.
-        m_playerStrl = p_playerController;
+        m_playerCtrl = p_playerController;
         m_playerModel = p_playerModel;
         m_playerNeckBone = p_playerNeckBone;
         m_playerSpineBone = p_playerSpineBone;
@@ -136,7 +136,7 @@ public class PlayerModelHandler
         if (m_playerModel != null)
         {
             // We detect animation changes by watching the player's acceleration.
-            if (m_playerStrl.IsAccelerating)
+            if (m_playerCtrl.IsAccelerating)
             {
                 // The tuck pose is shown while accelerating and the riding pose otherwise. Each
                 // setter is called every frame, so the cost of its early-return check matters.
@@ -154,9 +154,9 @@ public class PlayerModelHandler
             float targetEuler = 0f;
             // Lean is only computed outside the Air and Riding states. In those two states the
             // target stays 0, and the smoothing below eases the model back upright.
-            if (m_playerStrl.State != PlayerState.Air && m_playerStrl.State != PlayerState.Riding)
+            if (m_playerCtrl.State != PlayerState.Air && m_playerCtrl.State != PlayerState.Riding)
             {
-                Vector3 lastSlideVLoss = m_playerStrl.LastSlideVLoss;
+                Vector3 lastSlideVLoss = m_playerCtrl.LastSlideVLoss;
                 // Slide velocity loss per physics step, turned into a rate. For example, a loss of
                 // 0.1 with fixedDeltaTime 0.02 gives m = 5.
                 float m = lastSlideVLoss.magnitude / Time.fixedDeltaTime;
@@ -165,11 +165,11 @@ public class PlayerModelHandler
                 {
                     // Axis across the board, from board direction × up. Only its sign against the
                     // loss is used, to choose which side to lean.
-                    Vector3 fw = Vector3.Cross(m_playerStrl.BordDirection, m_playerStrl.BordUpVector);
+                    Vector3 fw = Vector3.Cross(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector);
                     Vector3 fwn = fw.normalized;
                     // The size of the lean comes from m and its side from the dot product. For
                     // example, m = 5 gives 2 × 5 = 10 degrees toward the loss side.
-                    targetEuler = MODEL_LEAN_SENSIVITY * m * Mathf.Sign(Vector3.Dot(m_playerStrl.LastSlideVLoss, fwn));
+                    targetEuler = MODEL_LEAN_SENSIVITY * m * Mathf.Sign(Vector3.Dot(m_playerCtrl.LastSlideVLoss, fwn));
 
                     if (Mathf.Abs(targetEuler) > MODEL_LEAN_MAX_ANGLE)
                     {
@@ -191,7 +191,7 @@ public class PlayerModelHandler
             quat.eulerAngles = leanRotOffset;
             // The offset is applied first, in board space, then the board's own orientation.
             // Swapping the order would rotate the offset around world axes instead.
-            quat = Quaternion.LookRotation(m_playerStrl.BordDirection, m_playerStrl.BordUpVector) * quat;
+            quat = Quaternion.LookRotation(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector) * quat;
             // Written as localRotation, so the result is relative to the model's parent.
             m_playerModel.transform.localRotation = quat;
             // We'll also need to set the neck and spine bones to be rotated
@@ -202,23 +202,23 @@ public class PlayerModelHandler
 
             // We get the rotation offsetting to be if the character flips
             // backwards.
-            float neckOffset = -Mathf.Max(0f, -NECK_FLIP_ROTATION_MAX * m_playerStrl.BordUpVector.y);
+            float neckOffset = -Mathf.Max(0f, -NECK_FLIP_ROTATION_MAX * m_playerCtrl.BordUpVector.y);
             // Zero while the board's up vector points upward (y ≥ 0). At y = -1 (fully upside
             // down) the value is -50 degrees, scaling linearly in between.
-            float bodyOffset = -Mathf.Max(0f, -NECK_FLIP_ROTATION_MAX * m_playerStrl.BordUpVector.y);
+            float bodyOffset = -Mathf.Max(0f, -NECK_FLIP_ROTATION_MAX * m_playerCtrl.BordUpVector.y);
 
             // Now we get euler rotation in triple angle offsets and rotate the
             // bones to look up.
             neckEulerRot.eulerAngles =
                 NECK_EULER_ROT_OFFSET *
-                Vector3.Dot(m_playerStrl.BordDirection, m_playerStrl.Velocity.normalized) +
+                Vector3.Dot(m_playerCtrl.BordDirection, m_playerCtrl.Velocity.normalized) +
                 new Vector3(0f, neckOffset, 0f);
             // The dot product of board direction and normalized velocity ranges over -1..1, so x
             // ranges over -42..42 degrees. At zero velocity the normalized vector is zero and only
             // the flip offset remains.
             bodyEulerRot.eulerAngles =
                 SPINE_EULER_ROT_OFFSET *
-                Vector3.Dot(m_playerStrl.BordDirection, m_playerStrl.Velocity.normalized) +
+                Vector3.Dot(m_playerCtrl.BordDirection, m_playerCtrl.Velocity.normalized) +
                 new Vector3(0f, bodyOffset, 0f);
             // Applied relative to the rotation captured for the current pose, not to the bone's
             // rotation from the last frame. This keeps the tilt from accumulating.
@@ -238,8 +238,8 @@ public class PlayerModelHandler
         Quaternion quat = Quaternion.identity;
         quat.eulerAngles = MODEL_EULER_ROT_OFFSET;
         // Uses the same orientation as OnUpdate, but without the lean angle.
-        quat = Quaternion.LookRotation(m_playerStrl.BordDirection, m_playerStrl.BordUpVector) * quat;
-        GameObject go = (GameObject)GameObject.Instantiate(pDeadPlayerPrefab, m_playerStrl.Position, quat);
+        quat = Quaternion.LookRotation(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector) * quat;
+        GameObject go = (GameObject)GameObject.Instantiate(pDeadPlayerPrefab, m_playerCtrl.Position, quat);
         Rigidbody[] rigidbodies = go.GetComponentsInChildren<Rigidbody>();
 
 
@@ -247,7 +247,7 @@ public class PlayerModelHandler
         {
             // Every rigidbody gets the same last-frame velocity, so the whole body keeps the
             // player's momentum instead of only the root.
-            rigidbodies[i].velocity = m_playerStrl.LastFrameVelocity;
+            rigidbodies[i].velocity = m_playerCtrl.LastFrameVelocity;
         }
 
         // Bones are matched between the two hierarchies by name only. If a name appears more than

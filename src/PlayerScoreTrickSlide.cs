@@ -6,14 +6,14 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
     private const float ROT_TOLERANCE = 85f;
     private const float ROT_MIN_VALUE = 180f;
     private const float ROT_SLIDE_MULTIPLIER = 2.5f;
-    private PlayerController m_playerStrl;
+    private PlayerController m_playerCtrl;
     private string m_trickName = String.Empty;
     private float m_rotSlide;
     private float m_trickScore;
 
     public PlayerScoreTrickSlide(PlayerController p_playerController)
     {
-        m_playerStrl = p_playerController;
+        m_playerCtrl = p_playerController;
     }
 
     public void OnUpdate()
@@ -23,12 +23,12 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
         m_trickScore = 0;
         m_trickName = String.Empty;
 
-        switch (m_playerStrl.State)
+        switch (m_playerCtrl.State)
         {
             case PlayerState.Locked:
             case PlayerState.Ground:
             case PlayerState.TakeOff:
-                float addRotY = m_playerStrl.FrameRotY;
+                float addRotY = m_playerCtrl.FrameRotY;
 
                 // Rotation keeps adding up while each frame turns the same way as the total. A
                 // frame with no turn, or a turn the other way, scores the slide and starts over.

@@ -200,9 +200,9 @@ namespace UnityEngine
             Add("DrawTexture", position, image != null ? image.name : "null", null, GUIStyle.none);
         }
 
-        static string F(double v) { return (Math.Round(v, 1) + 0.0).ToString("0.#", CultureInfo.InvariantCulture); }
+        static string number(double v) { return (Math.Round(v, 1) + 0.0).ToString("0.#", CultureInfo.InvariantCulture); }
 
-        static string rgba(Color k) { return "RGBA(" + F(k.r) + ", " + F(k.g) + ", " + F(k.b) + ", " + F(k.a) + ")"; }
+        static string rgba(Color k) { return "RGBA(" + number(k.r) + ", " + number(k.g) + ", " + number(k.b) + ", " + number(k.a) + ")"; }
 
         internal static List<string> Describe()
         {
@@ -210,7 +210,7 @@ namespace UnityEngine
             foreach (Control c in s_last)
             {
                 string s = c.kind == "DrawTexture" ? "DrawTexture " + c.text : c.kind + " \"" + c.text.Replace("\n", "\\n") + "\"";
-                s += " (" + F(c.rect.x) + ", " + F(c.rect.y) + ", " + F(c.rect.width) + ", " + F(c.rect.height) + ")";
+                s += " (" + number(c.rect.x) + ", " + number(c.rect.y) + ", " + number(c.rect.width) + ", " + number(c.rect.height) + ")";
                 if (!c.enabled) s += " disabled";
                 if (c.color != Color.white) s += " color=" + rgba(c.color);
                 if (c.textColor != null) s += " text=" + rgba(c.textColor.Value);
