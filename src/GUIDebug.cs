@@ -72,7 +72,7 @@ public class GUIDebug : MonoBehaviour
         else
         {
 			//touching the centre of the screen resets the code entering
-			if(PlayerInput.IsTouchInArea(new Rect((float)Screen.width*0.4f, (float)Screen.height*0.4f,(float)Screen.width*0.2f,(float)Screen.height*0.2f)))
+			if(PlayerInput.IsTouchInArea(new Rect(Screen.width*0.4f, Screen.height*0.4f,Screen.width*0.2f,Screen.height*0.2f)))
 			{
                 resetCodes();
 

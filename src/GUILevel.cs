@@ -332,18 +332,18 @@ public class GUILevel : MonoBehaviour {
 
         m_menuBoxRect = new Rect(
             5, 5,
-			Mathf.Max(90, (int)(100 * Screen.width / 800)), (int)(120 * Screen.height/450)
+			Mathf.Max(90, 100 * Screen.width / 800), 120 * Screen.height/450
         );
         m_menuRestartBtnRect = new Rect(
             10, 10,
             m_menuBoxRect.width - 10,
-			(int)(52 * Screen.height/450)
+			52 * Screen.height/450
         );
         m_menuBackBtnRect = new Rect(
             10,
-            (int)(67 * Screen.height/450),
+            67 * Screen.height/450,
             m_menuBoxRect.width - 10,
-            (int)(52 * Screen.height/450)
+            52 * Screen.height/450
         );
         // With ads the timer moves right beside the menu box rather than sitting centered at the
         // top.

@@ -656,7 +656,7 @@ public class GUIMainMenu : MonoBehaviour {
 
         bool checkRes1 = GUI.Toggle(res1, highRes, string.Empty);
         GUI.Label(new Rect(res1.xMax, res1.yMin, 100, 26),
-            string.Concat((object)m_defResX, (object)"x", (object)m_defResY), highRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
+            string.Concat(m_defResX, "x", m_defResY), highRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
 
 		// When medium or low equals the default size, the option would do nothing, so it is drawn
 		// disabled and red. GUI.enabled and the colour stay that way until reset after the low
@@ -668,7 +668,7 @@ public class GUIMainMenu : MonoBehaviour {
 		}
         bool checkRes2 = GUI.Toggle(res2, mediumRes, string.Empty);
         GUI.Label(new Rect(res2.xMax, res2.yMin, 100, 26),
-            string.Concat((object)MedResX, (object)"x", (object)MedResY), mediumRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
+            string.Concat(MedResX, "x", MedResY), mediumRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
 
 		if (LowResY == m_defResY) 
 		{
@@ -677,7 +677,7 @@ public class GUIMainMenu : MonoBehaviour {
 		}
         bool checkRes3 = GUI.Toggle(res3, lowRes, string.Empty);
         GUI.Label(new Rect(res3.xMax, res3.yMin, 100, 26),
-            string.Concat((object)LowResX, (object)"x", (object)LowResY), lowRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
+            string.Concat(LowResX, "x", LowResY), lowRes ? "ToggleLabelSelected" : "ToggleLabelNormal");
 
         GUI.enabled = true;
         GUI.color = Color.white;
@@ -753,7 +753,7 @@ public class GUIMainMenu : MonoBehaviour {
         Texture2D tex1 = (Texture2D) Resources.Load("Textures/ControlsModeTouch");
         Texture2D tex2 = (Texture2D) Resources.Load("Textures/ControlsModeTilt");
 
-        float hwRatio = (float)tex1.height / (float)tex1.width;
+        float hwRatio = (float)tex1.height / tex1.width;
 
         GUI.Box(tipBox, string.Empty);
 
@@ -909,7 +909,7 @@ public class GUIMainMenu : MonoBehaviour {
 
         // shifting rows a little bit because of vertical scroll bar width
         int LevelSelectionTop2 = LEVEL_SELECTION_TOP + PADDING;
-        int LevelSelectionLeft2 = LEVEL_SELECTION_LEFT + PADDING; ;
+        int LevelSelectionLeft2 = LEVEL_SELECTION_LEFT + PADDING;
         int btnImageSize = LEVEL_SELECTION_BTN_SIZE;
         int btnImageStep = LEVEL_SELECTION_BTN_SIZE + PADDING;
 
@@ -968,7 +968,7 @@ public class GUIMainMenu : MonoBehaviour {
                     // The lock is inset by a quarter of the width on each side. The vertical inset
                     // is scaled by the texture's width/height ratio, so the lock keeps roughly its
                     // own aspect.
-                    float h = btnRect.height * ((float)lockTex.width / (float)lockTex.height * 0.25f); ;
+                    float h = btnRect.height * ((float)lockTex.width / lockTex.height * 0.25f);
 
                     Rect lockRestRect = new Rect(btnRect);
                     lockRestRect.xMin += w;

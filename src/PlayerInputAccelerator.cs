@@ -95,7 +95,7 @@ public class PlayerInputAccelerator : PlayerInputSimpleDraw {
       axis *= axis;
 
       // zachowanie znaku
-      return axis * Mathf.Sign(accelerometer.y); ;
+      return axis * Mathf.Sign(accelerometer.y);
     }
   }
 
