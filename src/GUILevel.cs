@@ -659,10 +659,8 @@ public class GUILevel : MonoBehaviour {
                     );
                 } else if (!s_isLevelFinished) {
 
-                    Color color = Color.green;
-
                     lastTrickStyle.fontSize = 32;
-                    lastTrickStyle.normal.textColor = color;
+                    lastTrickStyle.normal.textColor = Color.green;
                     if (m_latestTrick != null) {
                         
                         GUI.Label(
@@ -799,10 +797,8 @@ public class GUILevel : MonoBehaviour {
 
         // Bonus = (1 - finish/limit) * 5 * score; e.g. finishing at 30 s of 60 with 1000 points
         // gives 2500. A finish after the limit gives a negative result.
-        string showScore = ((int)((1.0f - m_finishTime / LevelTime) * 
+        return ((int)((1.0f - m_finishTime / LevelTime) * 
             MAX_TIME_MULTIPLYER * score)).ToString();
-
-        return showScore;
     }
     /// <summary>
     /// Later score can be replaced by Time Bonus.
@@ -817,10 +813,8 @@ public class GUILevel : MonoBehaviour {
             // level is finished.
             int score = int.Parse(m_score);
 
-            string showScore = ((int)((1.0f - m_finishTime / LevelTime) *
+            return ((int)((1.0f - m_finishTime / LevelTime) *
                 MAX_TIME_MULTIPLYER * score + score)).ToString();
-
-            return showScore;
         }
 
         return m_score;

@@ -165,8 +165,7 @@ public class PlayerModelHandler
                 {
                     // Axis across the board, from board direction × up. Only its sign against the
                     // loss is used, to choose which side to lean.
-                    Vector3 fw = Vector3.Cross(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector);
-                    Vector3 fwn = fw.normalized;
+                    Vector3 fwn = Vector3.Cross(m_playerCtrl.BordDirection, m_playerCtrl.BordUpVector).normalized;
                     // The size of the lean comes from m and its side from the dot product. For
                     // example, m = 5 gives 2 × 5 = 10 degrees toward the loss side.
                     targetEuler = MODEL_LEAN_SENSIVITY * m * Mathf.Sign(Vector3.Dot(m_playerCtrl.LastSlideVLoss, fwn));

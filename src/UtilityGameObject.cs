@@ -9,8 +9,7 @@ public class UtilityGameObject
     public static GameObject FindRootParent(GameObject pChild)
     {
         // Returns the topmost ancestor of the hierarchy, or pChild itself when it has no parent.
-        Transform parent = pChild.transform;
-        return parent.root.gameObject;
+        return pChild.transform.root.gameObject;
     }
 
     public static void SetKinematicRecursive(GameObject pObject, bool pIsKinematic)
