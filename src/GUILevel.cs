@@ -465,7 +465,7 @@ public class GUILevel : MonoBehaviour {
             }
 
             //additional sound
-            if ((!s_isLevelFinished && showScore + 2500 < realScoresInt) ||
+            if ((!s_isLevelFinished && showScore + SCORE_COUNTER_SPEED < realScoresInt) ||
                  (s_isLevelFinished && s_latestTrickScore > SCORE_COUNTER_SPEED &&
                     s_lastScoreReportTime + 0.5f > Time.realtimeSinceStartup)) {
 

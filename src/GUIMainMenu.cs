@@ -255,7 +255,7 @@ public class GUIMainMenu : MonoBehaviour {
         get {
             // Fits 8 square buttons across the width. If two rows plus the other GUI would not
             // leave room for the header, the size is reduced to fit the height.
-            int btn_size = (Screen.width - 3 * PADDING) / 8 - PADDING; 
+            int btn_size = (Screen.width - 3 * PADDING) / LEVELS_PER_ROW - PADDING; 
             int nonImageHeight = 3 * BUTTON_HEIGHT + 12 * PADDING;
             if (Screen.height - ((btn_size + PADDING)*2 + nonImageHeight) < HEAD_LABEL_HEIGHT)
             {

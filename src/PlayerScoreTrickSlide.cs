@@ -79,6 +79,6 @@ public class PlayerScoreTrickSlide : IPlayerScoreTrick
         // Rounds to a multiple of 180 with 85 degrees of slack. For example, 200 gives
         // (200+85)/180 = 1.58, which becomes 1 and the name "180 Slide", with a score of 2.5*200 =
         // 500.
-        m_trickName = ((int)((absRotSlide + ROT_TOLERANCE) / ROT_MIN_VALUE) * 180).ToString() + " Slide";
+        m_trickName = ((int)((absRotSlide + ROT_TOLERANCE) / ROT_MIN_VALUE) * ROT_MIN_VALUE).ToString() + " Slide";
     }
 }
